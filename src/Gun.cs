@@ -52,6 +52,87 @@ public class Gun : MonoBehaviour
 	AudioSource sound;
 	Color muzzleColor;
 	
+	public void Start()
+	{
+		me = transform;
+		sound = (AudioSource) GetComponent(typeof(AudioSource));
+		flare = me.FindChild("Flare");
+		// A shotgun lets its whole burst go at once, as one spread volley.
+		if(shotgun) shotPerFire = Mathf.Max(burst, 1);
+	}
+	
+	public void Update()
+	{
+		// The gun cools by four times its heat a second; once cold, an overheated gun fires again.
+		coolDown = Mathf.Max(0, coolDown - heat * 4 * Time.deltaTime);
+		if(coolDown <= 0) overHeat = false;
+		
+		firing = bulletLeft > 0;
+		if(flare) flare.gameObject.SetActive(firing);
+		
+		// The rounds of a burst leave at RoF a second, each volley spending one ammo.
+		r2f -= Time.deltaTime;
+		while(bulletLeft > 0 && r2f <= 0)
+		{
+			for(int i = 0; i < shotPerFire; i++) Shoot();
+			bulletLeft = Mathf.Max(0, bulletLeft - shotPerFire);
+			if(capacity >= 0) ammo--;
+			r2f += 1 / RoF;
+		}
+		if(r2f < 0) r2f = 0;
+	}
+	
+	/// <summary>
+	/// Takes a round from the pool, or makes one when all are flying, and sends it off from the
+	/// muzzle along the aim the gun had when it fired, spread by accuracy in degrees.
+	/// </summary>
+	void Shoot()
+	{
+		Transform round = null;
+		for(int i = 0; i < bulletPool.length && round == null; i++)
+		{
+			bulletCtr = (bulletCtr + 1) % bulletPool.length;
+			if(!((Transform) bulletPool[bulletCtr]).gameObject.activeSelf) round = (Transform) bulletPool[bulletCtr];
+		}
+		if(round == null)
+		{
+			round = (Transform) Instantiate(bullet1);
+			bulletPool.Add(round);
+		}
+		
+		post = muzzle ? muzzle.position : me.position;
+		Vector3 dir = rot + offset + Random.insideUnitSphere * accuracy;
+		// A damage of -1 means the gun's own.
+		float hurt = dmg < 0 ? damage : dmg;
+		
+		Bullets bullet = (Bullets) round.GetComponent(typeof(Bullets));
+		if(bullet)
+		{
+			bullet.SetParent(me.root);
+			bullet.damage = hurt;
+			bullet.range = range;
+		}
+		Grenade grenade = (Grenade) round.GetComponent(typeof(Grenade));
+		if(grenade)
+		{
+			grenade.SetParent(me.root);
+			grenade.damage = (int) hurt;
+			grenade.Spawn(post, dir, distance);
+		}
+		else
+		{
+			round.position = post;
+			round.eulerAngles = dir;
+			round.gameObject.SetActive(true);
+		}
+		
+		if(sound && shootSound && PlayerData.sound)
+		{
+			sound.clip = shootSound;
+			sound.Play();
+		}
+	}
+	
 	public float Fire(Vector3 rots, float _distance)
 	{
 		// The -1 damage is stored as dmg; this overload always returns 0 and discards the inner

@@ -30,8 +30,8 @@ public class GunSlot : MonoBehaviour
         if (this.renderer.material.color.a < 1) return;
         // A visible price tag means the gun isn't owned, so the dialog offers a purchase;
         // otherwise it offers to equip.
-        if (this.priceText.gameObject.activeSelf == true) this.shopManager.ShowConfirmation("BUY THIS GUN\n"  + "FOR " + this.priceText.text.Replace("BUY FOR\n", string.Empty), (Gun)this.gun1.GetComponent(typeof(Gun)), new Action(Buy), null);
-        else this.shopManager.ShowConfirmation("EQUIP THIS GUN", (Gun)this.gun1.GetComponent(typeof(Gun)), new Action(Equip), null);
+        if (this.priceText.gameObject.activeSelf == true) this.shopManager.ShowConfirmation("BUY THIS GUN\n"  + "FOR " + this.priceText.text.Replace("BUY FOR\n", string.Empty), (Gun)this.gun1.GetComponent(typeof(Gun)), new ShopManager.ActionCallable(Buy), null);
+        else this.shopManager.ShowConfirmation("EQUIP THIS GUN", (Gun)this.gun1.GetComponent(typeof(Gun)), new ShopManager.ActionCallable(Equip), null);
     }
 
     private void Buy()

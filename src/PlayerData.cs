@@ -20,7 +20,7 @@ public class PlayerData  : MonoBehaviour  {
 	[System.NonSerialized]public static bool music = true;
 	[System.NonSerialized]public static ArrayList scorePerCheckPoint = new ArrayList();
 	
-	public static void Load (Boo.Lang.ICallable  callback) {
+	public static void Load (System.Action  callback) {
 		// Save ends every entry with a comma. "A,B," splits into A, B and an empty last piece,
 		// which the loop skips. A value with no comma adds nothing.
 		string[] primMap = PlayerPrefs.GetString("OwnedPrimary","MachineGun(Clone)").Split(',');
@@ -45,10 +45,10 @@ public class PlayerData  : MonoBehaviour  {
 		currentLevel = PlayerPrefs.GetInt("currentLevel",0);
 		skin = PlayerPrefs.GetString("Cloth","Black") as string;
 		// The callback runs with no arguments, only after every value is loaded.
-		if(callback != null)callback.Call(new object[0]);
+		if(callback != null)callback();
 	}
 	
-	public static void Save (Boo.Lang.ICallable  callback) {
+	public static void Save (System.Action  callback) {
 				
 		
 		string primMap = string.Empty;
@@ -75,6 +75,6 @@ public class PlayerData  : MonoBehaviour  {
 		PlayerPrefs.SetInt("currentLevel",currentLevel);
 		PlayerPrefs.SetInt("Cash",cash);
 		PlayerPrefs.SetInt("Level",level);
-		if(callback != null)callback.Call(new object[0]);
+		if(callback != null)callback();
 	}
 }

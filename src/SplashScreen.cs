@@ -45,8 +45,8 @@ public class SplashScreen : MonoBehaviour
 	// Update is called once per frame
 	public virtual void  Update ()
 	{
-        // The timer runs at 100 units per second, so 0.5 takes 5 ms and 3 takes 30 ms.
-        this.timer += Time.deltaTime * 100;
+        // The timer runs in seconds: 0.5 s fades and a 3 s hold.
+        this.timer += Time.deltaTime;
 		if (this.status == 0)
 		{
 			// Alpha climbs to about 1 as the timer passes 0.5.

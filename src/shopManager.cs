@@ -980,7 +980,7 @@ public class ShopManager: MonoBehaviour
 	/// Wraps a plain Action as a Boo callable for ShowConfirmation; arguments are ignored and null
 	/// is returned.
 	/// </summary>
-	class ActionCallable : Boo.Lang.ICallable
+	public class ActionCallable : Boo.Lang.ICallable
 	{
 		readonly Action callback;
 		
