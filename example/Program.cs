@@ -81,7 +81,7 @@ namespace Host
 			foreach (var g in Engine.Objects.Where(o => o.name == name && o.activeInHierarchy))
 			{
 				Vector3 p;
-				if (g.guiTexture) { var r = g.guiTexture.GetScreenRect(); p = new Vector3(r.x + r.width / 2, r.y + r.height / 2); }
+				if (g.guiTexture) { var r = g.guiTexture.GetScreenRect(); p = new Vector3(r.x + r.width / 2, r.y + r.height / 2, 1); }
 				else if (g.collider && Camera.main) p = Camera.main.WorldToScreenPoint(g.collider.bounds.center);
 				else continue;
 				if (!OnScreen(p)) continue;

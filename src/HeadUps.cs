@@ -7,7 +7,8 @@ public class HeadUps : MonoBehaviour {
 	private Transform me;
 	private Vector3 tRotation;
 	private Bullets bullet;
-	public virtual void Start () {
+	// The look-ups are made on Awake, since OnEnable, which uses them, runs before Start.
+	public virtual void Awake () {
 		player = GameObject.FindGameObjectWithTag("Player").transform;
 		bullet = (Bullets)GetComponent(typeof(Bullets));
 		me =transform;

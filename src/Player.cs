@@ -302,7 +302,7 @@ public class Player : MonoBehaviour{
                 joyStick.gameObject.SetActive(!isPause);
                 shootBtn.gameObject.SetActive(!isPause);
                 if(isPause)
-                    pause.Show((int)distance, PlayerData.cash);
+                    pause.Show(PlayerData.cash, (int)distance);
                 else pause.gameObject.SetActive(false);
             }
         }
@@ -377,7 +377,7 @@ public class Player : MonoBehaviour{
             joyStick.gameObject.SetActive(!isPause);
             shootBtn.gameObject.SetActive(!isPause);
             if(isPause)
-                pause.Show((int)distance, PlayerData.cash);
+                pause.Show(PlayerData.cash, (int)distance);
             else pause.gameObject.SetActive(false);
         }
             

@@ -920,11 +920,6 @@ public class ShopManager: MonoBehaviour
 				if ( go.name == "Yes"){
 					if ( PlayerData.sound )audioSource.Play();
 					action = Weaponry;
-					// The Yes callback runs before the prompt is cleared and the next state is
-					// picked, so any action or prompt it sets is overwritten by the lines below.
-					if ( onYes != null) onYes.Call(new object[0]);
-					onYes = null;
-					onNo = null;
 					buyYesNo.gameObject.SetActive(false);
 					// Returns to the weapon screen if the camera is there, otherwise to the main
 					// menu.
@@ -935,6 +930,11 @@ public class ShopManager: MonoBehaviour
 						camManager.SetState(State.main);
 						action = MainUpdate;
 					}
+					// The Yes callback runs once the next state is picked, so a prompt that it
+					// opens, such as the not-enough-BP warning, stays.
+					if ( onYes != null) onYes.Call(new object[0]);
+					onYes = null;
+					onNo = null;
 				}
 				
 				if ( go.name == "No" || go.name == "BackBtn" ){

@@ -268,7 +268,7 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) =>
 			Raycast(start, end - start, out hit, (end - start).magnitude);
 
-		/// <summary>Ray against box (slabs); a ray that starts inside the box does not hit it, as in Unity.</summary>
+		/// <summary>Ray against box (slabs); a ray that starts inside the box, or on its face, does not hit it, as in Unity.</summary>
 		static bool Hit(Bounds b, Vector3 o, Vector3 d, out float tNear, out Vector3 normal)
 		{
 			tNear = float.MinValue;
@@ -288,7 +288,7 @@ namespace UnityEngine
 				}
 				tFar = Math.Min(tFar, t2);
 			}
-			return tNear <= tFar && tNear >= 0;
+			return tNear <= tFar && tNear > 1e-4f;
 		}
 	}
 }
