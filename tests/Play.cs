@@ -51,8 +51,27 @@ public sealed class Play : IDisposable
 	public string Pref(string key) => File.ReadAllLines(prefs).FirstOrDefault(l => l.StartsWith(key + "="))?.Substring(key.Length + 1);
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
 
+	/// <summary>A field of a game object's script, private ones too.</summary>
+	public static T Get<T>(object target, string field)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		throw new MissingFieldException(field);
+	}
+
 	/// <summary>From the start to the garage: the splash, the title, a click.</summary>
 	public void ToShop() => Run("frames 140", "clickat 400 240", "frames 20");
+
+	/// <summary>From the start to the ride, its count-down over.</summary>
+	public Player ToRide(int frames = 150)
+	{
+		ToShop();
+		Run("click StartBtn", "frames " + frames);
+		return Find<Player>("Player");
+	}
 
 	public void Dispose()
 	{
