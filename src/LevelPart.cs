@@ -77,9 +77,9 @@ public class LevelPart : MonoBehaviour
 	{
 		if(levelManager == null) levelManager = (LevelManager) Camera.main.GetComponent(typeof(LevelManager)); 
 		else {
-			// The integer overload returns only -1 or 0, giving offset -2 or 2; the middle branch
-			// never runs.
-			r = Random.Range(-1 , 1);
+			// The float overload: a quarter of the obstacles go left (-2), a quarter in the middle
+			// and half right (2).
+			r = Random.Range(-1f , 1f);
 			if(r < -0.5f) offset.x = -2; 
 			else if( r > -0.5f && r < 0 ) offset.x = 0; 
 			else offset.x = 2;

@@ -35,7 +35,7 @@ public sealed class Play : IDisposable
 		TouchScreenKeyboard.Type("");
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		Console.SetOut(output);
-		Program.Start(args.Concat(new[] { "--seed", "7" }).ToArray());
+		Program.Start(new[] { "--seed", "7" }.Concat(args).ToArray());
 	}
 
 	/// <summary>Runs host commands; returns what they printed.</summary>
