@@ -70,13 +70,14 @@ public class Gun : MonoBehaviour
 		firing = bulletLeft > 0;
 		if(flare) flare.gameObject.SetActive(firing);
 		
-		// The rounds of a burst leave at RoF a second, each volley spending one ammo.
+		// The rounds of a burst leave at RoF a second. A gun with a capacity spends an ammo a
+		// volley, and its burst ends when it runs dry.
 		r2f -= Time.deltaTime;
 		while(bulletLeft > 0 && r2f <= 0)
 		{
 			for(int i = 0; i < shotPerFire; i++) Shoot();
 			bulletLeft = Mathf.Max(0, bulletLeft - shotPerFire);
-			if(capacity >= 0) ammo--;
+			if(capacity >= 0 && --ammo <= 0) bulletLeft = 0;
 			r2f += 1 / RoF;
 		}
 		if(r2f < 0) r2f = 0;
