@@ -69,6 +69,11 @@ public sealed class Play : IDisposable
 	public Player ToRide(int frames = 150)
 	{
 		ToShop();
+		return ToRideFromShop(frames);
+	}
+
+	public Player ToRideFromShop(int frames = 150)
+	{
 		Run("click StartBtn", "frames " + frames);
 		return Find<Player>("Player");
 	}
