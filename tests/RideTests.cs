@@ -173,6 +173,22 @@ public class RideTests
 		Assert.Equal(3, enemies.maxEnemy);
 	}
 
+	/// <summary>The pools are filled by Instantiate: serialized fields come along, references into the
+	/// copied tree point at the copy, the rest start afresh.</summary>
+	[Fact]
+	public void PooledCopiesKeepTheirSettingsAndTheirOwnChildren()
+	{
+		using var play = new Play();
+		var player = play.ToRide(10);
+		var parts = Engine.Objects.Where(g => g.name == "Tunnel(Clone)").Select(g => g.GetComponent<LevelPart>()).ToList();
+		Assert.Equal(3, parts.Count);
+		Assert.All(parts, p => Assert.Same(p.transform, p.NSP.parent));
+		Assert.All(parts, p => Assert.Equal(LevelPartTipe.tunnel, p.tipe));
+		Assert.Same(player.gun1.bullet1, player.gun2.bullet1);
+		Assert.Equal(10, player.gun1.damage);
+		Assert.NotSame(Play.Get<object>(player.gun1, "bulletPool"), Play.Get<object>(player.gun2, "bulletPool"));
+	}
+
 	[Fact]
 	public void ObstaclesTakeEachOfTheThreeLanes()
 	{
