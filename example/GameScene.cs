@@ -54,12 +54,11 @@ namespace Host
 				"burning", Fx<ParticleEmitter>("Burning"), "fireAndSmoke", Fx<ParticleEmitter>("FireAndSmoke"), "explotion", Fx<ParticleSystem>("Explosion")));
 		}
 
+		/// <summary>A screen that hangs before the camera, with its click sound.</summary>
 		static GameObject Screen3D(string name, params object[] buttons)
 		{
-			var g = Obj(name);
+			var g = Group(name, null, buttons);
 			g.AddComponent<AudioSource>();
-			for (int i = 0; i < buttons.Length; i += 2)
-				Btn((string)buttons[i], g.transform, (Vector3)buttons[i + 1], ((string)buttons[i]).ToUpper(), 0.3f, 0.1f);
 			return g;
 		}
 
