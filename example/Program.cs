@@ -25,8 +25,7 @@ namespace Host
 				if (args[i] == "--platform") Application.platform = Enum.Parse<RuntimePlatform>(args[i + 1]);
 				if (args[i] == "--seed") UnityEngine.Random.seed = int.Parse(args[i + 1]);
 			}
-			Engine.quit = false;
-			Time.timeScale = 1;
+			Engine.Reset();
 			Scenes.Register();
 			Engine.LoadScene("Splash");
 		}

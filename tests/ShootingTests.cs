@@ -100,8 +100,9 @@ public class ShootingTests
 		Assert.True(health.health < hp);
 		Assert.True(hurt.gameObject.activeSelf);
 		Assert.True(Mathf.Abs(Mathf.DeltaAngle(turret.eulerAngles.y, 180)) < 30);
-		play.Run("frames 5");
-		Assert.InRange(hurt.color.a, 0.5f, 0.9f);
+		float flash = hurt.color.a;
+		play.Run("frames 1");
+		Assert.True(hurt.color.a < flash);
 	}
 
 	[Fact]

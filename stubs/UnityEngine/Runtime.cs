@@ -28,6 +28,14 @@ namespace UnityEngine
 		public class Invocation { public string method; public float at, repeat; }
 		class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public object wait; public float until; public bool done; }
 
+		/// <summary>A new start of the program: time from 0 at the scale 1.</summary>
+		public static void Reset()
+		{
+			Time.time = Time.deltaTime = 0;
+			Time.timeScale = 1;
+			quit = false;
+		}
+
 		/// <summary>Destroys the scene's objects and builds the named one; as Unity's scene load, Awake and
 		/// OnEnable run once all of it stands.</summary>
 		public static void LoadScene(string name)
