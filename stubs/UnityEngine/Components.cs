@@ -64,7 +64,6 @@ namespace UnityEngine
 	public class GUITexture : Behaviour
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture;
 		public Rect pixelInset;
 		/// <summary>The screen rectangle: the transform's x and y are viewport coordinates, its scale a
 		/// share of the screen, and the pixel inset is added to both.</summary>
@@ -115,7 +114,6 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> States => states ??= clips.ToDictionary(c => c.name,
 			c => new AnimationState { name = c.name, length = c.length, wrapMode = c.wrapMode });
 		public AnimationState this[string name] => States.TryGetValue(name, out var s) ? s : null;
-		public bool isPlaying => States.Values.Any(s => s.enabled);
 		public void AddClip(AnimationClip c) { clips.Add(c); states = null; }
 
 		public bool Play() => clip != null && Play(clip.name);
@@ -128,7 +126,6 @@ namespace UnityEngine
 			s.enabled = true;
 			return true;
 		}
-		public void Stop() { foreach (var s in States.Values) { s.enabled = false; s.time = 0; } }
 		internal override void Enabled() { if (playAutomatically) Play(); }
 		internal override void Cloned() => states = null;
 
@@ -158,7 +155,6 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public Vector3 worldVelocity;
-		public bool emit = true;
 	}
 
 	public static class GL
@@ -209,7 +205,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public RigidbodyConstraints constraints;
-		public bool isKinematic;
 	}
 
 	public class Collider : Component

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) => Engine.Clone(original, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
 			Engine.Clone(original, Tuple.Create(position, rotation));
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public override string ToString() => name;
 	}
 
@@ -141,7 +140,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void InvokeRepeating(string method, float time, float repeatRate) =>
 			invokes.Add(new Engine.Invocation { method = method, at = Time.time + time, repeat = repeatRate });
-		public void Invoke(string method, float time) => InvokeRepeating(method, time, -1);
 		public void CancelInvoke(string method) => invokes.RemoveAll(i => i.method == method);
 		public bool IsInvoking(string method) => invokes.Exists(i => i.method == method);
 		public static void print(object message) => Debug.Log(message);
@@ -174,7 +172,6 @@ namespace UnityEngine
 		static float Div(float a, float b) => Math.Abs(b) < 1e-6f ? 0 : a / b;
 
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public Transform FindChild(string path)

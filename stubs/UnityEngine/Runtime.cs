@@ -272,7 +272,7 @@ namespace UnityEngine
 		// trigger and collision messages.
 		static void StepPhysics()
 		{
-			foreach (var rb in Active<Rigidbody>().ToList()) if (!rb.isKinematic) rb.transform.position += rb.velocity * Time.deltaTime;
+			foreach (var rb in Active<Rigidbody>().ToList()) rb.transform.position += rb.velocity * Time.deltaTime;
 			var cols = Colliders().ToList();
 			var index = new Dictionary<Collider, int>();
 			for (int i = 0; i < cols.Count; i++) index[cols[i]] = i;
