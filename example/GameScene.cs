@@ -47,7 +47,7 @@ namespace Host
 			if (round != null)
 			{
 				var turret = Obj("Turret", g.transform, new Vector3(0, 1.2f, 0));
-				Add<Gun>(turret, "damage", (int)damage, "burst", 1, "capacity", -1, "heat", 5f, "RoF", 2f, "range", 40f, "bullet1", round);
+				Add<Gun>(turret, "damage", (int)damage, "burst", 1, "capacity", -1, "heat", 5f, "RoF", 2f, "range", 100f, "bullet1", round);
 				Add<Turret>(turret, "range", 20f, "trackSpeed", 3f);
 			}
 			return Engine.Prefab(Add<Enemy>(g, "onDie", onDie, "credPrize", prize, "minSpeed", 10f, "maxSpeed", 30f, "speedUpWhenClose", onDie == OnDie.rollAndBurn,
@@ -134,7 +134,7 @@ namespace Host
 			Add<Bullets>(homing, "speed", 5f);
 			homing.AddComponent<HeadUps>();
 			var grenade = Obj("GrenadeRound", null, Vector3.zero, Vector3.one * 0.3f);
-			grenade.AddComponent<Rigidbody>();
+			Add<Rigidbody>(grenade, "useGravity", false);
 			grenade.AddComponent<BoxCollider>();
 			Add<TrailRenderer>(grenade, "time", 0.3f);
 			grenade.AddComponent<Bullets>();

@@ -56,7 +56,6 @@ namespace Host
 			{
 				Engine.Frame(FrameTime);
 				Input.down.Clear();
-				Input.up.Clear();
 				Array.Clear(Input.mouseDown);
 				Array.Clear(Input.mouseUp);
 			}
@@ -96,7 +95,6 @@ namespace Host
 			Input.down.Add(key);
 			Frames(n);
 			Input.held.Remove(key);
-			Input.up.Add(key);
 		}
 
 		/// <summary>A touch held for n frames, ended on the last.</summary>

@@ -467,7 +467,7 @@ public class Player : MonoBehaviour{
         // checkpoint.
         if(distanceToCheckPoint <= 0 && levelManager.currentCheckPoint < 7){
             distanceToCheckPoint = checkPointDistances[levelManager.currentCheckPoint + 1];
-            totalCheckPointDistanceTravelled += checkPointDistances[levelManager.currentCheckPoint + 1];
+            totalCheckPointDistanceTravelled += checkPointDistances[levelManager.currentCheckPoint];
             // This segment's score is the running total minus every earlier entry. For example,
             // 500 − (200 + 150) = 150.
             currentCheckPointScore = (int)score;

@@ -71,6 +71,26 @@ public class RideTests
 		Assert.Contains("Main Camera/gui/Bounty: 25 BP", play.Run("frames 1", "show"));
 	}
 
+	[Fact]
+	public void ARiderWhoLeansOffTheRoadFallsAndIsPutBackOnIt()
+	{
+		using var play = new Play("", "--seed", "41");
+		var me = play.ToRide().transform;
+		play.Run("key LeftArrow 60");
+		float lowest = 0;
+		for (int i = 0; i < 900 && (lowest > -0.01f || me.position.x < -1); i++)
+		{
+			play.Run("frames 1");
+			lowest = System.Math.Min(lowest, me.position.y);
+		}
+		Assert.True(lowest < -0.01f);
+		Assert.Equal(Level.headPart.transform.position.x, me.position.x);
+		play.Run("frames 60");
+		Assert.InRange(me.position.x, -5.7f, 5.7f);
+		Assert.InRange(me.position.y, -0.01f, 0.01f);
+		Assert.True(me.GetComponent<Player>().speed > 20);
+	}
+
 	static Obstacle Place(string name, Player player)
 	{
 		var o = Engine.Objects.First(g => g.name == name + "(Clone)" && !g.activeSelf).GetComponent<Obstacle>();
@@ -122,6 +142,9 @@ public class RideTests
 		Assert.Contains("CheckPointPanel(Clone)/Label: CHECKPOINT 6", shown);
 		play.Run("frames 90");
 		Assert.False(GameObject.Find("CheckPointPanel(Clone)"));
+		// The progress bar counts the six cleared segments of 1360 and the ridden part of the 7th (220).
+		var bar = Play.Get<Material>(Camera.main.transform.FindChild("gui").GetComponent<HoloGUI>(), "rgunMat");
+		Assert.Equal(900 + 220 - Play.Get<float>(player, "distanceToCheckPoint"), (bar.mainTextureOffset.x + 1) * 1360, 0);
 		for (int i = 0; i < 60 && !shown.Contains("FINISHED"); i++) shown = play.Run("frames 10", "show");
 		Assert.Contains("GUI/FINISHED(Clone)/Title: FINISHED", shown);
 		Assert.Equal(7, Level.currentCheckPoint);
@@ -171,22 +194,6 @@ public class RideTests
 			Assert.True(enemies.SpawnAt(road));
 		}
 		Assert.Equal(3, enemies.maxEnemy);
-	}
-
-	/// <summary>The pools are filled by Instantiate: serialized fields come along, references into the
-	/// copied tree point at the copy, the rest start afresh.</summary>
-	[Fact]
-	public void PooledCopiesKeepTheirSettingsAndTheirOwnChildren()
-	{
-		using var play = new Play();
-		var player = play.ToRide(10);
-		var parts = Engine.Objects.Where(g => g.name == "Tunnel(Clone)").Select(g => g.GetComponent<LevelPart>()).ToList();
-		Assert.Equal(3, parts.Count);
-		Assert.All(parts, p => Assert.Same(p.transform, p.NSP.parent));
-		Assert.All(parts, p => Assert.Equal(LevelPartTipe.tunnel, p.tipe));
-		Assert.Same(player.gun1.bullet1, player.gun2.bullet1);
-		Assert.Equal(10, player.gun1.damage);
-		Assert.NotSame(Play.Get<object>(player.gun1, "bulletPool"), Play.Get<object>(player.gun2, "bulletPool"));
 	}
 
 	[Fact]

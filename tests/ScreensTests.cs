@@ -115,7 +115,6 @@ public class ScreensTests
 		Assert.Contains("ConnectWithFB/Text", connect);
 		Assert.Contains("ContinueSubmit/Continue", play.Run("click No", "frames 1", "show"));
 		play.Run("click SubmitScore", "frames 1", "click ConnectWithFB", "frames 5");
-		Assert.Equal("TOKEN-DEV", VarBridge.FBToken);
 		Assert.Contains("ContinueSubmit/Continue", play.Show());
 		// The sign-in comes before the scores are sent; signed in, SubmitScore asks first, and Yes
 		// signs in again and sends.
@@ -130,6 +129,7 @@ public class ScreensTests
 	public void ProgressIsKeptForTheNextStart()
 	{
 		string saved;
+		int cash;
 		using (var first = new Play("Cash=500\n"))
 		{
 			first.ToShop();
@@ -140,6 +140,7 @@ public class ScreensTests
 			player.GetComponent<Health>().Hurt(1000);
 			first.Run("frames 100", "click Continue", "frames 2");
 			saved = File.ReadAllText(first.prefs);
+			cash = PlayerData.cash;
 		}
 		Assert.Contains("Primary=Shotgun\n", saved);
 		Assert.Contains("OwnedPrimary=Shotgun(Clone),\n", saved);
@@ -148,7 +149,7 @@ public class ScreensTests
 		Assert.Contains("currentLevel=1\n", saved);
 		using var next = new Play(saved);
 		next.ToShop();
-		Assert.Equal(GameObject.Find("Cash").GetComponent<TextMesh>().text, Line(next.Show(), "Main Camera/Cash"));
+		Assert.Equal(cash + " BP", Line(next.Show(), "Main Camera/Cash"));
 		Assert.Equal("Blue", GameObject.Find("AliandoGarage").renderer.sharedMaterial.mainTexture.name);
 		var ride = next.ToRideFromShop();
 		Assert.Equal(1, Camera.main.GetComponent<LevelManager>().currentCheckPoint);

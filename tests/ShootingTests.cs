@@ -106,6 +106,21 @@ public class ShootingTests
 	}
 
 	[Fact]
+	public void AHomingRoundThatMissesTurnsBackOnceItIsFast()
+	{
+		using var play = new Play();
+		var player = play.ToRide(200);
+		var turret = Ahead(play, player, "Car", 15).transform.FindChild("Turret");
+		turret.eulerAngles = Vector3.zero;
+		((Gun)turret.GetComponent(typeof(Gun))).Fire(Vector3.zero, 50, -1);
+		play.Run("frames 1");
+		var round = Engine.Objects.First(g => g.name == "HomingRound(Clone)" && g.activeSelf).transform;
+		Assert.True(round.forward.z > 0.99f);
+		for (int i = 0; i < 400 && round.gameObject.activeSelf && round.forward.z > 0; i++) play.Run("frames 1");
+		Assert.True(round.forward.z < 0);
+	}
+
+	[Fact]
 	public void GunRulesBurstHeatAmmoAndCapacity()
 	{
 		using var play = new Play();

@@ -30,7 +30,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		[NonSerialized] Material instance;
 		public Material material
@@ -98,7 +97,7 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public string name;
-		public float time, length, speed = 1;
+		public float time, length;
 		public WrapMode wrapMode;
 		public bool enabled;
 		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
@@ -133,7 +132,7 @@ namespace UnityEngine
 		{
 			foreach (var s in States.Values.Where(s => s.enabled))
 			{
-				s.time += dt * s.speed;
+				s.time += dt;
 				if (s.time >= s.length && (s.wrapMode == WrapMode.Default || s.wrapMode == WrapMode.Once))
 				{
 					s.enabled = false;
@@ -205,6 +204,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public RigidbodyConstraints constraints;
+		public bool useGravity = true;
 	}
 
 	public class Collider : Component
@@ -233,15 +233,13 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Collider otherCollider;
 	}
 
 	public class Collision
 	{
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public Transform transform => collider.transform;
-		public GameObject gameObject => collider.gameObject;
 	}
 
 	public static class Physics

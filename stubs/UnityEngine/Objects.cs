@@ -98,7 +98,6 @@ namespace UnityEngine
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag { get => owner.tag; set => owner.tag = value; }
 		public bool CompareTag(string t) => owner.tag == t;
 		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public Component GetComponent(string type) => owner.GetComponent(type);

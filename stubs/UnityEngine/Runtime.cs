@@ -268,12 +268,29 @@ namespace UnityEngine
 			return v;
 		}
 
-		// ---- Physics: velocities move bodies; overlapping boxes where one has a rigidbody send
-		// trigger and collision messages.
+		// ---- Physics: gravity and velocities move bodies, a body that sinks from above into a static
+		// collider rests on its top; overlapping boxes where one has a rigidbody send trigger and
+		// collision messages.
 		static void StepPhysics()
 		{
-			foreach (var rb in Active<Rigidbody>().ToList()) rb.transform.position += rb.velocity * Time.deltaTime;
 			var cols = Colliders().ToList();
+			var ground = cols.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+			foreach (var rb in Active<Rigidbody>().ToList())
+			{
+				if (rb.useGravity) rb.velocity += Vector3.up * (-9.81f * Time.deltaTime);
+				var body = cols.Where(c => !c.isTrigger && c.attachedRigidbody == rb).Select(c => (c, c.bounds.min.y)).ToList();
+				rb.transform.position += rb.velocity * Time.deltaTime;
+				float lift = 0;
+				foreach (var (c, bottom) in body)
+					foreach (var g in ground)
+					{
+						Bounds bc = c.bounds, bg = g.bounds;
+						if (Overlap(bc, bg) && bottom >= bg.max.y - 0.01f) lift = Math.Max(lift, bg.max.y - bc.min.y);
+					}
+				if (lift <= 0) continue;
+				rb.transform.position += Vector3.up * lift;
+				if (rb.velocity.y < 0) rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
+			}
 			var index = new Dictionary<Collider, int>();
 			for (int i = 0; i < cols.Count; i++) index[cols[i]] = i;
 			var now = new HashSet<(Collider, Collider)>();
@@ -296,8 +313,8 @@ namespace UnityEngine
 					}
 					foreach (var msg in enter ? new[] { "OnCollisionEnter", "OnCollisionStay" } : new[] { "OnCollisionStay" })
 					{
-						SendToObject(a.gameObject, msg, Contact(a, b, ba, bb));
-						SendToObject(b.gameObject, msg, Contact(b, a, bb, ba));
+						SendToObject(a.gameObject, msg, Contact(b, ba, bb));
+						SendToObject(b.gameObject, msg, Contact(a, bb, ba));
 					}
 				}
 			touching = now;
@@ -311,7 +328,7 @@ namespace UnityEngine
 
 		/// <summary>One contact at the middle of the overlap; its normal lies along the axis of least
 		/// overlap and points from the other collider toward this one.</summary>
-		static Collision Contact(Collider me, Collider other, Bounds bm, Bounds bo)
+		static Collision Contact(Collider other, Bounds bm, Bounds bo)
 		{
 			float[] depth = new float[3];
 			for (int i = 0; i < 3; i++) depth[i] = Math.Min(bm.max[i], bo.max[i]) - Math.Max(bm.min[i], bo.min[i]);
@@ -320,7 +337,7 @@ namespace UnityEngine
 			var n = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
 			var lo = new Vector3(Math.Max(bm.min.x, bo.min.x), Math.Max(bm.min.y, bo.min.y), Math.Max(bm.min.z, bo.min.z));
 			var hi = new Vector3(Math.Min(bm.max.x, bo.max.x), Math.Min(bm.max.y, bo.max.y), Math.Min(bm.max.z, bo.max.z));
-			var cp = new ContactPoint { point = (lo + hi) * 0.5f, normal = n, thisCollider = me, otherCollider = other };
+			var cp = new ContactPoint { point = (lo + hi) * 0.5f, normal = n, otherCollider = other };
 			return new Collision { collider = other, contacts = new[] { cp } };
 		}
 
@@ -388,10 +405,10 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch { public Vector2 position; public TouchPhase phase; }
 
-	/// <summary>Fed by the host: what is held, and what went down or up in this frame.</summary>
+	/// <summary>Fed by the host: what is held, and what went down in this frame.</summary>
 	public static class Input
 	{
-		public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		public static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
@@ -491,7 +508,6 @@ namespace UnityEngine
 		public string text = "", error;
 		public WWW(string url) { task = Fetch(() => client.GetAsync(url)); }
 		public WWW(string url, WWWForm form) { task = Fetch(() => client.PostAsync(url, new FormUrlEncodedContent(form.fields))); }
-		public bool isDone => task.IsCompleted;
 		internal void Wait() { try { task.Wait(); } catch (AggregateException) { } }
 
 		async Task Fetch(Func<Task<HttpResponseMessage>> send)
