@@ -107,14 +107,14 @@ namespace Host
 			go.AddComponent<AudioSource>();
 
 			// The road: a head part in the scene, the pooled parts of each theme as prefabs.
-			var head = Part("HeadPart", LevelPartTipe.highway, 20, false);
-			var highway = new[] { Part("Highway", LevelPartTipe.highway, 20, false), Part("HighwayLeft", LevelPartTipe.highway, 20, false) };
-			var tunnel = new[] { Part("Tunnel", LevelPartTipe.tunnel, 20, true), Part("TunnelRight", LevelPartTipe.tunnel, 20, true) };
-			var sewer = new[] { Part("Sewer", LevelPartTipe.sewer, 20, true), Part("SewerLeft", LevelPartTipe.sewer, 20, true) };
+			var head = Part("HeadPart", LevelPartTipe.highway, 40, false);
+			var highway = new[] { Part("Highway", LevelPartTipe.highway, 40, false), Part("HighwayLeft", LevelPartTipe.highway, 40, false) };
+			var tunnel = new[] { Part("Tunnel", LevelPartTipe.tunnel, 40, true), Part("TunnelRight", LevelPartTipe.tunnel, 40, true) };
+			var sewer = new[] { Part("Sewer", LevelPartTipe.sewer, 40, true), Part("SewerLeft", LevelPartTipe.sewer, 40, true) };
 			foreach (var p in highway) Engine.Prefab(p);
 			foreach (var p in tunnel) Engine.Prefab(p);
 			foreach (var p in sewer) Engine.Prefab(p);
-			var entrance = Engine.Prefab(Part("TunnelEntrance", LevelPartTipe.tunnel, 20, true));
+			var entrance = Engine.Prefab(Part("TunnelEntrance", LevelPartTipe.tunnel, 40, true));
 
 			var hitFx = Fx<ParticleSystem>("HitFx");
 			var obstacles = new[] { ObstaclePrefab("Barrier", "Untagged", hitAction.spawnParticles, 10, 5, 0.5f, hitFx) };

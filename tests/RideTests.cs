@@ -53,6 +53,32 @@ public class RideTests
 	}
 
 	[Fact]
+	public void EnemiesTheRoadSpawnsAreHeldAtSixtyOnTheRoadsTop()
+	{
+		using var play = new Play("", "--seed", "23");
+		play.ToRide();
+		var seen = new HashSet<GameObject>();
+		var before = new List<GameObject>();
+		for (int i = 0; i < 600; i++)
+		{
+			play.Run("frames 1");
+			var now = Engine.Objects.Where(g => g.activeSelf && g.GetComponent<Enemy>()).ToList();
+			// An enemy spawns at the road's far end; from its next frame on it is held at 60 or nearer.
+			foreach (var enemy in now.Where(before.Contains))
+			{
+				var at = enemy.transform.position;
+				Assert.True(at.z <= 60);
+				// Past the frame it is brought back to 60, an enemy over the road rides on its top.
+				if (at.z == 60 || System.Math.Abs(at.x) > 5.4f) continue;
+				Assert.InRange(at.y, -0.01f, 0.01f);
+				seen.Add(enemy);
+			}
+			before = now;
+		}
+		Assert.True(seen.Count > 2);
+	}
+
+	[Fact]
 	public void ArrowsLeanAndSteerTheHudCountsAndTheCameraFollows()
 	{
 		using var play = new Play();
@@ -87,7 +113,7 @@ public class RideTests
 		Assert.Equal(Level.headPart.transform.position.x, me.position.x);
 		play.Run("frames 60");
 		Assert.InRange(me.position.x, -5.7f, 5.7f);
-		Assert.InRange(me.position.y, -0.01f, 0.01f);
+		Assert.InRange(me.collider.bounds.min.y, -0.01f, 0.01f);
 		Assert.True(me.GetComponent<Player>().speed > 20);
 	}
 

@@ -93,7 +93,7 @@ public class ShootingTests
 		var player = play.ToRide(200);
 		var health = player.GetComponent<Health>();
 		var hurt = Play.Get<GUITexture>(player, "hurtIndicator");
-		var enemy = Ahead(play, player, kind, 35);
+		var enemy = Ahead(play, player, kind, 50);
 		var turret = enemy.transform.FindChild("Turret");
 		float hp = health.health;
 		for (int i = 0; i < 200 && health.health == hp; i++) play.Run("frames 1");

@@ -269,8 +269,8 @@ namespace UnityEngine
 		}
 
 		// ---- Physics: gravity and velocities move bodies, a body that sinks from above into a static
-		// collider rests on its top; overlapping boxes where one has a rigidbody send trigger and
-		// collision messages.
+		// collider, or overlaps it least along y with its centre above, rests on its top; overlapping
+		// boxes where one has a rigidbody send trigger and collision messages.
 		static void StepPhysics()
 		{
 			var cols = Colliders().ToList();
@@ -285,7 +285,7 @@ namespace UnityEngine
 					foreach (var g in ground)
 					{
 						Bounds bc = c.bounds, bg = g.bounds;
-						if (Overlap(bc, bg) && bottom >= bg.max.y - 0.01f) lift = Math.Max(lift, bg.max.y - bc.min.y);
+						if (Overlap(bc, bg) && (bottom >= bg.max.y - 0.01f || Contact(g, bc, bg).contacts[0].normal.y > 0)) lift = Math.Max(lift, bg.max.y - bc.min.y);
 					}
 				if (lift <= 0) continue;
 				rb.transform.position += Vector3.up * lift;
