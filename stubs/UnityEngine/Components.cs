@@ -227,7 +227,7 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider.attachedRigidbody ? collider.attachedRigidbody.transform : collider.transform;
+		public Transform transform => collider == null ? null : collider.attachedRigidbody ? collider.attachedRigidbody.transform : collider.transform;
 	}
 
 	public struct ContactPoint
