@@ -118,14 +118,19 @@ public class Grenade : MonoBehaviour
 
 	public void Update()
 	{
-		// ctr counts frames, not seconds; once it reaches zero the blood effect replays every
-		// frame while blood is set.
+		// ctr counts frames, not seconds; once it reaches zero the blood effect plays where the
+		// grenade is and the grenade goes back to the pool, its trail zeroed as on a hit.
 		ctr--;
 		if(ctr <= 0 && blood)
 		{
 			blood.position = transform.position;
 			blood.gameObject.SetActive(true);
 			((ParticleSystem) blood.gameObject.GetComponent(typeof(ParticleSystem))).Play();
+		}
+		if(ctr <= 0)
+		{
+			if(trail) trail.time = 0;
+			gameObject.SetActive(false);
 		}
 	}
 }

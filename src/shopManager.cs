@@ -453,9 +453,8 @@ public class ShopManager: MonoBehaviour
 				leaderBoardRank.text = _highScore["rank"].ToString();
 			else
 				leaderBoardRank.text = "--";
-			// The first three entries are read unconditionally, so the reply must hold at least
-			// three.
-			for ( i = 0; i < 3; i ++ ){
+			// Up to the first three entries are shown; a shorter board shows the rows it has.
+			for ( i = 0; i < 3 && i < leaderBoard.Count; i ++ ){
 				leaderBoardName.text = leaderBoardName.text + (leaderBoard[i] as IDictionary)["facebook_name"] + "\n\n\n\n";
 				if ( id >= 0 )
 					leaderBoardScore.text = leaderBoardScore.text + "CHECKPOINT " + id + "\n";

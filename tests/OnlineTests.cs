@@ -88,8 +88,8 @@ public class OnlineTests
 		Assert.Equal("Unknown player. Please sign in again.", Prompt(play));
 	}
 
-	/// <summary>HighScoreLoaded with the replies it can get: an error, a rank past 99, a checkpoint
-	/// the player has not reached.</summary>
+	/// <summary>HighScoreLoaded with the replies it can get: an error, a rank past 99 on a board of
+	/// fewer than three, a checkpoint the player has not reached.</summary>
 	[Fact]
 	public void HighScoreLoadedShowsErrorsFarRanksAndMissingCheckpoints()
 	{
@@ -101,8 +101,9 @@ public class OnlineTests
 		var shop = Camera.main.GetComponent<ShopManager>();
 		var loaded = typeof(ShopManager).GetMethod("HighScoreLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 		var row = new Hashtable { ["facebook_name"] = "Far Rider", ["score"] = 1 };
-		loaded.Invoke(shop, new object[] { new Hashtable { ["rank"] = 120, ["leaderboards"] = new object[] { row, row, row } }, 1 });
+		loaded.Invoke(shop, new object[] { new Hashtable { ["rank"] = 120, ["leaderboards"] = new object[] { row } }, 1 });
 		Assert.Equal("--", Column(play.Show(), "MyRank"));
+		Assert.Equal("Far Rider\\n\\n\\n\\nYOU", Column(play.Show(), "Name"));
 		loaded.Invoke(shop, new object[] { new Hashtable { ["error"] = "timed out" }, -1 });
 		Assert.Equal("N/A\\n\\n\\n\\nN/A\\n\\n\\n\\nN/A\\n\\n\\n\\nN/A\\n\\n\\n\\n", Column(play.Show(), "Name"));
 	}

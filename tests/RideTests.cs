@@ -29,7 +29,7 @@ public class RideTests
 	[Fact]
 	public void RoadPartsChainOnAheadAndTheThemeChangesWithItsMusic()
 	{
-		using var play = new Play("", "--seed", "3");
+		using var play = new Play("", "--seed", "4");
 		play.ToRide();
 		Assert.Equal(3, Level.GetActivePartCount());
 		var music = Camera.main.audio;

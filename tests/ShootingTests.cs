@@ -121,6 +121,21 @@ public class ShootingTests
 	}
 
 	[Fact]
+	public void AGrenadeThatHitsNothingGoesBackToThePoolAtTheEndOfItsLife()
+	{
+		using var play = new Play();
+		var player = play.ToRide(200);
+		var turret = Ahead(play, player, "Truck", 15).transform.FindChild("Turret");
+		turret.GetComponent<Turret>().enabled = false;
+		turret.eulerAngles = Vector3.zero;
+		((Gun)turret.GetComponent(typeof(Gun))).Fire(Vector3.zero, 50, -1);
+		play.Run("frames 1");
+		var round = Engine.Objects.Single(g => g.name == "GrenadeRound(Clone)" && g.activeSelf);
+		play.Run("frames 35");
+		Assert.False(round.activeSelf);
+	}
+
+	[Fact]
 	public void GunRulesBurstHeatAmmoAndCapacity()
 	{
 		using var play = new Play();
