@@ -93,7 +93,7 @@ public class Enemy : MonoBehaviour
 		// An enemy whose position is at or above this wreck's collider centre height is
 		// deactivated.
 		if(collision.collider.transform.CompareTag("Enemy"))
-		if(collision.collider.transform.position.y >= me.position.y + me.collider.bounds.center.y) collision.collider.gameObject.SetActive(false);
+		if(collision.collider.transform.position.y >= me.collider.bounds.center.y) collision.collider.gameObject.SetActive(false);
 	}
 	
 	

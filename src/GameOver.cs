@@ -74,8 +74,7 @@ public class GameOver : MonoBehaviour {
 	// Update is called once per frame
 	public void Update () {
 		
-		// Mirrors what is typed on the on-screen keyboard into whichever code field was tapped
-		// last.
+		// Mirrors what is typed on the on-screen keyboard into the code field that opened it.
 		if(keyboard != null){
 			if(activeCode == 1)enterCodeText1.text = keyboard.text;
 			else if (activeCode == 2)enterCodeText2.text = keyboard.text;
@@ -177,11 +176,17 @@ public class GameOver : MonoBehaviour {
 		        }else if(go.name == "ConnectWithFB"){
 		        	submittingViaFB = true;
 		        }else if(go.name == "InputPanel1"){
-		        	activeCode = 1;
-		        	if(!TouchScreenKeyboard.visible) keyboard =  TouchScreenKeyboard.Open(enterCodeText1.text);
+		        	// A keyboard opens only when none is visible, so the open one keeps writing to the
+		        	// field that opened it.
+		        	if(!TouchScreenKeyboard.visible){
+		        		activeCode = 1;
+		        		keyboard =  TouchScreenKeyboard.Open(enterCodeText1.text);
+		        	}
 		        }else if(go.name == "InputPanel2"){
-		        	activeCode = 2;
-		        	if(!TouchScreenKeyboard.visible) keyboard =  TouchScreenKeyboard.Open(enterCodeText2.text);
+		        	if(!TouchScreenKeyboard.visible){
+		        		activeCode = 2;
+		        		keyboard =  TouchScreenKeyboard.Open(enterCodeText2.text);
+		        	}
 		        }else if(go.name == "Restart"){
 		        	inputEnabled = false;
 		        	((LevelManager)cam.GetComponent(typeof(LevelManager))).ShowLoadingScreen();

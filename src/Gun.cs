@@ -136,10 +136,8 @@ public class Gun : MonoBehaviour
 	
 	public float Fire(Vector3 rots, float _distance)
 	{
-		// The -1 damage is stored as dmg; this overload always returns 0 and discards the inner
-		// result.
-		Fire(rots , _distance , -1);
-		return 0;
+		// The -1 damage is stored as dmg; the inner result is handed back.
+		return Fire(rots , _distance , -1);
 	}
 	
 	public float Fire(Vector3 rots, float _distance, double _dmg)

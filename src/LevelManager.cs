@@ -209,7 +209,7 @@ public class LevelManager : MonoBehaviour {
 			if(availableHighWayPart.Count>0){
 				// A chosen part is removed from its pool, so it can't be handed out again until
 				// StorePartToPool returns it.
-				item =(LevelPart) availableHighWayPart[(int)(Random.value*availableHighWayPart.Count)];
+				item =(LevelPart) availableHighWayPart[Random.Range(0, availableHighWayPart.Count)];
 				availableHighWayPart.Remove(item);
 				return item;
 			}else{
@@ -218,7 +218,7 @@ public class LevelManager : MonoBehaviour {
 			}
 		}else if(currentType == LevelPartTipe.sewer){
 			if(availableSewerPart.Count>0){
-				item = (LevelPart)availableSewerPart[(int)(Random.value*availableSewerPart.Count)];
+				item = (LevelPart)availableSewerPart[Random.Range(0, availableSewerPart.Count)];
 				availableSewerPart.Remove(item);
 				return item;
 			}else{
@@ -226,7 +226,7 @@ public class LevelManager : MonoBehaviour {
 			}
 		}else{
 			if(availableTunnelPart.Count>0){
-				item =(LevelPart) availableTunnelPart[(int)(Random.value*availableTunnelPart.Count)];
+				item =(LevelPart) availableTunnelPart[Random.Range(0, availableTunnelPart.Count)];
 				availableTunnelPart.Remove(item);
 				return item;
 			}else{
@@ -251,7 +251,7 @@ public class LevelManager : MonoBehaviour {
 		this.decoManager.SpawnAt(where);
 	}
 	public virtual void OnApplicationPause(bool paws){
-		if(paws){
+		if(!paws){
 			SplashScreen._flurryAgent.onStartSession("YOUR_FLURRY_API_KEY");
 		}else{
 			SplashScreen._flurryAgent.onEndSession();

@@ -299,8 +299,8 @@ public class Player : MonoBehaviour{
         Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out rayHit, 100)) {
             if(rayHit.transform.name == "PauseBtn"){
                 isPause = !isPause;
-                joyStick.gameObject.SetActive(!isPause);
-                shootBtn.gameObject.SetActive(!isPause);
+                joyStick.gameObject.SetActive(isMobile && !isPause);
+                shootBtn.gameObject.SetActive(isMobile && !isPause);
                 if(isPause)
                     pause.Show(PlayerData.cash, (int)distance);
                 else pause.gameObject.SetActive(false);
@@ -374,8 +374,8 @@ public class Player : MonoBehaviour{
         isTurning = false;
         if(Input.GetKeyDown(KeyCode.Escape)){
             isPause = !isPause;
-            joyStick.gameObject.SetActive(!isPause);
-            shootBtn.gameObject.SetActive(!isPause);
+            joyStick.gameObject.SetActive(isMobile && !isPause);
+            shootBtn.gameObject.SetActive(isMobile && !isPause);
             if(isPause)
                 pause.Show(PlayerData.cash, (int)distance);
             else pause.gameObject.SetActive(false);
@@ -574,8 +574,8 @@ public class Player : MonoBehaviour{
         fuel = maxFuel;
         if(deathFX)
             deathFX.gameObject.SetActive(false);
-        joyStick.gameObject.SetActive(true);
-        shootBtn.gameObject.SetActive(true);
+        joyStick.gameObject.SetActive(isMobile);
+        shootBtn.gameObject.SetActive(isMobile);
         if(engineS.enabled)
             engineS.Play();
         action = InGame;

@@ -22,8 +22,8 @@ public class PlayerData  : MonoBehaviour  {
 	
 	public static void Load (System.Action  callback) {
 		// Save ends every entry with a comma. "A,B," splits into A, B and an empty last piece,
-		// which the loop skips. A value with no comma adds nothing.
-		string[] primMap = PlayerPrefs.GetString("OwnedPrimary","MachineGun(Clone)").Split(',');
+		// which the loop skips. A value with no comma adds nothing, so the defaults end in one too.
+		string[] primMap = PlayerPrefs.GetString("OwnedPrimary","MachineGun(Clone),").Split(',');
 		for(int x = 0; x < primMap.Length-1;x++){
 			// These lists are static, so the Contains check stops repeated loads from adding
 			// duplicates.
@@ -31,7 +31,7 @@ public class PlayerData  : MonoBehaviour  {
 				ownedPrimary.Add(primMap[x]);
 			}
 		}
-		string[] secMap = PlayerPrefs.GetString("OwnedSecondary","FNAuto").Split(',');
+		string[] secMap = PlayerPrefs.GetString("OwnedSecondary","FNAuto,").Split(',');
 		for(int x = 0; x < secMap.Length-1;x++){
 			if(!ownedSecondary.Contains(secMap[x])){
 				ownedSecondary.Add(secMap[x]);

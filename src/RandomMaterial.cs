@@ -9,7 +9,7 @@ public class RandomMaterial : MonoBehaviour {
 	}
 	public virtual void OnEnable () {
 		// A material is picked on every enable, so a reused pooled object can change its look.
-		renderer.material = materials[Mathf.FloorToInt(Random.value*materials.Length)];
+		renderer.material = materials[Random.Range(0, materials.Length)];
 	
 	}
 }

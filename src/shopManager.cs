@@ -964,7 +964,7 @@ public class ShopManager: MonoBehaviour
 	
 	 public void OnApplicationPause(bool paws)
 	{
-		if ( paws ) 
+		if ( !paws ) 
 			SplashScreen._flurryAgent.onStartSession( "YOUR_FLURRY_API_KEY" );
         else
             SplashScreen._flurryAgent.onEndSession();

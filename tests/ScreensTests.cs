@@ -143,7 +143,7 @@ public class ScreensTests
 			cash = PlayerData.cash;
 		}
 		Assert.Contains("Primary=Shotgun\n", saved);
-		Assert.Contains("OwnedPrimary=Shotgun(Clone),\n", saved);
+		Assert.Contains("OwnedPrimary=MachineGun(Clone),Shotgun(Clone),\n", saved);
 		Assert.Contains("Cloth=Blue(Clone)\n", saved);
 		Assert.Contains("Continues=2\n", saved);
 		Assert.Contains("currentLevel=1\n", saved);

@@ -59,7 +59,7 @@ public class ShopTests
 		Assert.DoesNotContain("Shotgun/PriceText", bought);
 		Assert.Equal("0", play.Pref("Cash"));
 		Assert.Equal("Shotgun", play.Pref("Primary"));
-		Assert.Equal("Shotgun(Clone),", play.Pref("OwnedPrimary"));
+		Assert.Equal("MachineGun(Clone),Shotgun(Clone),", play.Pref("OwnedPrimary"));
 		Assert.Contains("ConfirmationText: EQUIP THIS GUN", play.Run("click Shotgun", "frames 3", "show"));
 		play.Run("click No", "frames 3");
 		Assert.Contains("ConfirmationText: EQUIP THIS GUN", play.Run("click MachineGun", "frames 3", "show"));
